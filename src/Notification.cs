@@ -1,0 +1,58 @@
+using UnityEngine;
+
+public class Notification 
+{
+	private static Notification m_instance;
+	
+	private static AndroidJavaClass m_javaCls;
+	private static AndroidJavaObject m_javaMainObj;
+	
+	public static Notification GetInstance()
+	{
+		if(m_instance == null)
+		{
+			m_instance = new Notification();
+			m_javaCls 	= new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			m_javaMainObj 				= m_javaCls.GetStatic<AndroidJavaObject>("currentActivity");
+		}
+		
+		return m_instance;
+	}
+	
+	private Notification(){}
+	
+	public void setDebugLevel(int p_level)
+	{
+		AndroidJavaObject	javaMenueLibObj 			= new AndroidJavaObject("com.teldetra.tools.notifications.PushNotification", m_javaMainObj);
+		javaMenueLibObj.Call("setDebugLevel", p_level);
+	}
+	
+	public void requestPush(string p_gameId)
+	{
+        Debug.Log("requestPush Called");
+        string 	m_lang 						= "";
+        
+        
+        
+        if(Application.isEditor)
+        	return;
+        
+        string m_y = null;
+        
+        using(AndroidJavaClass jz = new AndroidJavaClass("java.util.Locale"))
+		{
+			using(AndroidJavaObject jo = jz.CallStatic<AndroidJavaObject>("getDefault"))
+			{
+				m_y = jo.Call<string>("getLanguage");
+				if(m_y.CompareTo("zh") == 0)
+				{
+					m_y += "_" + jo.Call<string>("getCountry");
+				}
+			}
+		}
+		m_lang = m_y;
+		
+		AndroidJavaObject	javaMenueLibObj 			= new AndroidJavaObject("com.teldetra.tools.notifications.PushNotification", m_javaMainObj);
+		javaMenueLibObj.Call("requestPush", SystemInfo.deviceUniqueIdentifier, p_gameId, m_lang);
+	}
+}

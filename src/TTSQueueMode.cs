@@ -1,0 +1,4 @@
+public enum TTSQueueMode {
+    Flush,
+    Add
+}

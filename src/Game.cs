@@ -137,7 +137,7 @@ public sealed class Game : MonoBehaviour {
         return m_events.Dequeue();
     }
 
-    public void AddEvent(string p_eventId, object[] p_param) {
+    public void AddEvent(string p_eventId, params object[] p_param) {
         GameEvent go = new GameEvent();
         go.eventId = p_eventId;
         go.eventParam = p_param;

@@ -26,11 +26,11 @@ public class NetworkHTTPInterface : NetworkInterface
 			//compose request string
 			if(Game.IS_RELEASED)
 			{
-				m_requestString = "http://203.0.113.10/menueweb/menueweb.php?p=";	
+				m_requestString = NetworkManager.s_serverUrl + "menueweb/menueweb.php?p=";	
 			}
 			else
 			{
-				m_requestString = "http://10.0.0.50/menueweb.php?p=";
+				m_requestString = NetworkManager.s_serverUrl + "menueweb.php?p=";
 			}
 			m_requestString += "f|" + m_funcId;
 			m_requestString += "|g|" + m_gid;

@@ -65,6 +65,7 @@ public class NetworkManager : MonoBehaviour {
     public static string s_tapjoySecretKey { get; private set; }
     public static string s_googleCheckoutKey { get; private set; }
     public static string s_fbKey { get; private set; }
+    public static string s_serverUrl { get; private set; }
 
     /// Leaderboards order as either ascending or descending;
     /// Must be set in Game via SetLeaderboardSortOrder(). Leave blank for
@@ -151,6 +152,9 @@ public class NetworkManager : MonoBehaviour {
                 break;
             case "FacebookKey":
                 s_fbKey = p_node.Attributes["value"].Value;
+                break;
+            case "ServerUrl":
+                s_serverUrl = p_node.Attributes["value"].Value;
                 break;
             }
         }

@@ -17,6 +17,8 @@ public abstract class UIControl : MonoBehaviour {
      *   Nested Events
      */
     public class ControlEvent {
+        public enum EventType { kEvent_Inactive = 0, kEvent_Hover = 1, kEvent_Release = 2, kEvent_Drag = 3 }
+
         protected int m_eventId;
         public int eventId {
             get { return m_eventId; }
@@ -47,8 +49,8 @@ public abstract class UIControl : MonoBehaviour {
     }
 
     private int m_lastStatus;
-    public int lastStatus {
-        get { return m_lastStatus; }
+    public ControlEvent.EventType lastStatus {
+        get { return (ControlEvent.EventType)m_lastStatus; }
     }
 
     private int m_lastTouchId;
@@ -412,16 +414,16 @@ public abstract class UIControl : MonoBehaviour {
     /**
      *   Public methods
      */
-    public void CallEvent(int p_event, ControllerInterface p_controller, int p_touchId, Vector2 p_cursorPos) {
+    public void CallEvent(ControlEvent.EventType p_event, ControllerInterface p_controller, int p_touchId, Vector2 p_cursorPos) {
         // These fields change now, but the handler runs at the next Update, so a handler that
         // reads lastTriggeringController or lastTouchId sees the newest event's values, which may
         // differ from the event being handled.
-        m_lastStatus = p_event;
+        m_lastStatus = (int)p_event;
         m_triggeringController = p_controller;
         m_lastTouchId = p_touchId;
 
         // param is the object array { this control, cursor position }; subclasses read the
         // position at index 1.
-        m_lateExecute.Enqueue(new ControlEvent(p_event, p_controller, p_touchId, new object[] { this, p_cursorPos }));
+        m_lateExecute.Enqueue(new ControlEvent((int)p_event, p_controller, p_touchId, new object[] { this, p_cursorPos }));
     }
 }

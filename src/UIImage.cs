@@ -1,0 +1,6 @@
+/*
+ * A control that shows its material's texture.
+ */
+public class UIImage : UIControl
+{
+}

@@ -1,0 +1,24 @@
+// Each test starts from a fresh engine world; they share it, so they run one at a time.
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class World
+{
+    protected World() { Player.Reset(); }
+
+    /// Runs frames until p_done holds, at most p_frames of them.
+    protected static void RunUntil(Func<bool> p_done, int p_frames = 300, float p_deltaTime = 1f / 30)
+    {
+        for (int i = 0; i < p_frames && !p_done(); i++)
+        {
+            Player.Frame(p_deltaTime);
+            System.Threading.Thread.Sleep(2);
+        }
+        Assert.True(p_done(), "condition not met after " + p_frames + " frames");
+    }
+
+    protected static bool Logged(string p_line) { return Debug.history.Contains(p_line); }
+}

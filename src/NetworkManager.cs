@@ -179,6 +179,7 @@ public class NetworkManager : MonoBehaviour {
         m_status[NetworkInterface.MessageTypes.Login] = STATUS_OK;
         m_lastEventDate = new DateTime(0);
         m_gid = int.Parse( p_param[0] );
+        m_timeoutTrigger = 0;
     }
 
     private void OnLogout() {
@@ -455,7 +456,7 @@ public class NetworkManager : MonoBehaviour {
      * @internal
      */
     private void OnUploadPrefs( string[] p_param ) {
-
+        this.m_status[NetworkInterface.MessageTypes.UploadGamePrefs] = STATUS_OK;
     }
 
     /**
@@ -668,6 +669,12 @@ public class NetworkManager : MonoBehaviour {
                 break;
             case NetworkInterface.MessageTypes.GetLeaderboardsTagged:
                 this.OnRecieveTaggedLeaderboards( m_param );
+                break;
+            case NetworkInterface.MessageTypes.GameSpecific:
+                this.OnGameSpecific( m_param.Split( '|' ) );
+                break;
+            case NetworkInterface.MessageTypes.UploadGamePrefs:
+                this.OnUploadPrefs( m_param.Split( '|' ) );
                 break;
             }
         }

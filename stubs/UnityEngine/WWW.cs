@@ -36,10 +36,10 @@ namespace UnityEngine
         static async Task<string> Send(string p_url, WWWForm p_form)
         {
             HttpResponseMessage response = p_form == null
-                ? await s_client.GetAsync(p_url)
-                : await s_client.PostAsync(p_url, p_form.m_content);
+                ? await s_client.GetAsync(p_url).ConfigureAwait(false)
+                : await s_client.PostAsync(p_url, p_form.m_content).ConfigureAwait(false);
             response.EnsureSuccessStatusCode();
-            return await response.Content.ReadAsStringAsync();
+            return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
         }
 
         public bool isDone { get { return m_request.IsCompleted; } }

@@ -51,6 +51,7 @@ public sealed class Game : MonoBehaviour {
 
     private SceneManager m_activeScene;
     private Queue<GameEvent> m_events;
+    private IABAndroidReceiver m_iabReceiver;
     public bool m_useWebComponent;
 
     private void Awake() {
@@ -60,12 +61,14 @@ public sealed class Game : MonoBehaviour {
 
         m_inst = this;
         m_events = new Queue<GameEvent>();
+        m_iabReceiver = new IABAndroidReceiver();
 
         DontDestroyOnLoad(this);
         NetworkManager.GetInstance();
     }
 
     private void Update() {
+        m_iabReceiver.run();
         if (m_activeScene == null) {
             // Looks up a class named after the level, so a level MainMenu maps to a class
             // MainMenu. A name with no matching type falls back to SceneManager itself.

@@ -15,7 +15,7 @@ public class IABAndroid
 
 		// Find the plugin instance
 		using (var pluginClass = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
-			_plugin = pluginClass.CallStatic<AndroidJavaObject> ("currentActivity");
+			_plugin = pluginClass.GetStatic<AndroidJavaObject> ("currentActivity");
 		}
 	}
 

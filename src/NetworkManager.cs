@@ -108,6 +108,12 @@ public class NetworkManager : MonoBehaviour {
                     typeof( TapjoyAndroidManager ) );
             plugin2.transform.parent = gob.transform;
 
+            GameObject plugin3 =
+                    new GameObject( "FlurryAndroidManager",
+                    typeof( FlurryAndroidManager ) );
+            plugin3.GetComponent<FlurryAndroidManager>().apiKey = s_flurryKey;
+            plugin3.transform.parent = gob.transform;
+
             GameObject game = GameObject.Find( "_Game" );
             if( game == null ) {
                 game = new GameObject( "_Game" );

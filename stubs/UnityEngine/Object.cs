@@ -12,9 +12,11 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        string m_name;
         internal bool m_destroyed;
         internal bool m_keep;
+
+        public virtual string name { get { return m_name; } set { m_name = value; } }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public static bool operator ==(Object a, Object b)
@@ -101,7 +103,6 @@ namespace UnityEngine
 
         void Attach(Component c)
         {
-            c.name = name;
             c.m_gameObject = this;
             m_components.Add(c);
         }
@@ -184,6 +185,7 @@ namespace UnityEngine
         internal bool m_started;
 
         public GameObject gameObject { get { return m_gameObject; } }
+        public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
         public Transform transform { get { return m_gameObject.transform; } }
         public Renderer renderer { get { return m_gameObject.renderer; } }
         public Animation animation { get { return m_gameObject.animation; } }

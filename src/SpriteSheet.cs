@@ -183,7 +183,7 @@ public class SpriteSheet : MonoBehaviour
 				{
 					//reached the last frame
 					
-					m_currentFrame.x -= 1;
+					if(--m_currentFrame.x < 0) { m_currentFrame.x += m_spritesPerRow; m_currentFrame.y--; }
 					doEndAnimation();
 				}
 				

@@ -33,6 +33,8 @@ namespace UnityEngine
             m_request = Send(p_url, p_form);
         }
 
+        // Runs apart from the caller's thread and its synchronization context, as the engine's
+        // requests do.
         static async Task<string> Send(string p_url, WWWForm p_form)
         {
             HttpResponseMessage response = p_form == null

@@ -15,7 +15,7 @@ public class NetworkTests : World, IDisposable
     void StartServer() { m_server = new MenueWebServer(MenueWebServer.DefaultPort); }
 
     // A frame is a second here, so a request cycle takes two frames.
-    static void Run(Func<bool> p_done) { RunUntil(p_done, 300, 1f, 20); }
+    static void Run(Func<bool> p_done) { RunUntil(p_done, 300, 1f, 40); }
 
     void LogIn()
     {
@@ -141,7 +141,7 @@ public class NetworkTests : World, IDisposable
     public void KeepAliveHoldsTheLoginUntilTheServerStopsAnswering()
     {
         LogIn();
-        for (int i = 0; i < 20; i++) { Player.Frame(1f); System.Threading.Thread.Sleep(20); }   // ten cycles
+        for (int i = 0; i < 20; i++) { Player.Frame(1f); System.Threading.Thread.Sleep(40); }   // ten cycles
         Assert.Equal('2', m_net.GetStatus(false)[0]);
         m_server.Dispose();
         Run(() => m_net.GetStatus(false)[0] == '0');

@@ -232,7 +232,7 @@ public class UIControlTests : UIWorld
     public void ARotatingMenuStepsThroughItsItems()
     {
         GameObject root = Place(new GameObject(), Group("menu"), "carousel");
-        root.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "menu_rotate");
+        Clips(root, "menu_rotate");
         List<GameObject> panels = new List<GameObject>();
         foreach (string name in new[] { "p0", "p1", "p2", "p3", "front" })
         {

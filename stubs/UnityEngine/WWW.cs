@@ -52,7 +52,7 @@ namespace UnityEngine
             get
             {
                 if (!m_request.IsCompleted || m_request.Status == TaskStatus.RanToCompletion) return null;
-                return m_request.Exception.InnerException.Message;
+                return m_request.IsCanceled ? "Request timed out" : m_request.Exception.InnerException.Message;
             }
         }
 

@@ -10,6 +10,7 @@ public class UIButton : UIControl
 		protected override void Start()
 		{
 				base.Start();
+				m_value = 0;
 				// Not using any explicit sizes.
 				Display = normalState;
 		}

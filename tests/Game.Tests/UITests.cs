@@ -149,10 +149,12 @@ public class UIControlTests : UIWorld
         button.normalState = new Texture2D(1, 1);
         button.hitState = new Texture2D(1, 1);
         Step();
+        Assert.Equal(0, button.Value);
         Input.mouseButtonHeld = true;
         Input.mousePosition = Centre;
         Step(3);
         Assert.Same(button.hitState, button.Display);
+        Assert.Equal(1, button.Value);
         Input.mouseButtonHeld = false;
         Step(3);
         Assert.Same(button.normalState, button.Display);

@@ -40,7 +40,7 @@ public class NetworkManager : MonoBehaviour {
     private byte m_timeoutTrigger = 0;
 
     /// Server assigned game instance id
-    private int m_gid;
+    private int m_gid = -1;
     /// Server assigned room instance id
     private int m_roomId;
     private int m_tag;

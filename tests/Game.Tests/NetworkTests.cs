@@ -27,10 +27,18 @@ public class NetworkTests : World, IDisposable
     [Fact]
     public void LoginGivesTheServersIdAndLogoutForgetsIt()
     {
+        StartServer();
+        Assert.Equal(-1, m_net.gameId);
+        Action noLeaderboards = () => {
+            for (int i = 0; i < 4; i++) { Player.Frame(1f); Assert.Contains("GetLeaderboards\t:\tNONE", m_net.GetStatus(true)); }
+        };
+        noLeaderboards();
         LogIn();
         Assert.Equal(1, m_net.gameId);
+        Run(() => m_net.leaderboardString != null);
         m_net.Logout();
-        Run(() => m_net.gameId == -1);
+        Run(() => m_net.gameId == -1 && m_net.GetStatus(true).Contains("GetLeaderboards\t:\tNONE"));
+        noLeaderboards();
     }
 
     [Fact]

@@ -478,6 +478,9 @@ public class NetworkManager : MonoBehaviour {
      */
     private void ReinitializeRequests() {
         m_timeoutTrigger = 0;
+        if( m_shop != null ) {
+            m_shop.DetachListeners();
+        }
         m_shop = null;
         m_networkEvents.Clear();
         m_players.Clear();
@@ -870,7 +873,7 @@ public class NetworkManager : MonoBehaviour {
                 || m_status[NetworkInterface.MessageTypes.GetShopItems] < NetworkManager.STATUS_OK ) {
             return null;
         }
-        if( m_shop == null || m_status[NetworkInterface.MessageTypes.GetShopItems] == NetworkManager.STATUS_OK ) {
+        if( m_shop == null ) {
             m_shop = new Shop( m_items );
         }
         return m_shop;

@@ -16,8 +16,10 @@ public class AndroidTests : World, IDisposable
         TapjoyAndroid.adFails = false;
     }
 
+    MenueWebServer m_server;
+
     // Quitting detaches the plugin listeners that this test's objects attached.
-    public void Dispose() { Player.Quit(); }
+    public void Dispose() { Player.Quit(); if (m_server != null) m_server.Dispose(); }
 
     static void Frames(int p_count) { for (int i = 0; i < p_count; i++) Player.Frame(1f / 30); }
 
@@ -59,20 +61,32 @@ public class AndroidTests : World, IDisposable
     }
 
     [Fact]
-    public void TapjoyPointsMoveIntoTheShop()
+    public void OneShopTakesTheEarnedTapjoyPointsAcrossATimeout()
     {
-        NetworkManager.GetInstance();
-        TapjoyAndroid.points = 30;
-        Shop shop = NewShop();
+        NetworkManager net = Game.GetNetworkManager();
+        m_server = new MenueWebServer(MenueWebServer.DefaultPort);
+        TapjoyAndroid.points = 10;
+        net.Login("alice");
+        RunUntil(() => net.GetShop() != null, 300, 1f, 40);
+        Shop shop = net.GetShop();
         Frames(2);
-        Assert.Equal(30, shop.TapjoyPoints);
-        Assert.Equal(30, PlayerPrefs.GetInt("tapjoy_points"));
+        Assert.Same(shop, net.GetShop());
+        Assert.Equal(10, shop.TapjoyPoints);
         Assert.Equal(0, TapjoyAndroid.points);
-
         TapjoyAndroid.EarnPoints(5);
-        Frames(3);
-        Assert.Equal(35, shop.TapjoyPoints);
-        shop.DetachListeners();
+        Frames(4);
+        Assert.Equal(15, shop.TapjoyPoints);
+
+        m_server.Dispose();
+        RunUntil(() => net.GetStatus(false)[0] == '0', 300, 1f, 40);   // the keep-alive times out
+        m_server = new MenueWebServer(MenueWebServer.DefaultPort);
+        net.Login("alice");
+        RunUntil(() => net.GetShop() != null, 300, 1f, 40);
+        Assert.NotSame(shop, net.GetShop());
+        TapjoyAndroid.EarnPoints(5);
+        Frames(4);
+        Assert.Equal(20, shop.TapjoyPoints);
+        Assert.Equal(0, TapjoyAndroid.points);
     }
 
     [Fact]

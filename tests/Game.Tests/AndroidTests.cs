@@ -67,7 +67,7 @@ public class AndroidTests : World, IDisposable
         m_server = new MenueWebServer(MenueWebServer.DefaultPort);
         TapjoyAndroid.points = 10;
         net.Login("alice");
-        RunUntil(() => net.GetShop() != null, 300, 1f, 40);
+        Run(() => net.GetShop() != null);
         Shop shop = net.GetShop();
         Frames(2);
         Assert.Same(shop, net.GetShop());
@@ -78,10 +78,10 @@ public class AndroidTests : World, IDisposable
         Assert.Equal(15, shop.TapjoyPoints);
 
         m_server.Dispose();
-        RunUntil(() => net.GetStatus(false)[0] == '0', 300, 1f, 40);   // the keep-alive times out
+        Run(() => net.GetStatus(false)[0] == '0');   // the keep-alive times out
         m_server = new MenueWebServer(MenueWebServer.DefaultPort);
         net.Login("alice");
-        RunUntil(() => net.GetShop() != null, 300, 1f, 40);
+        Run(() => net.GetShop() != null);
         Assert.NotSame(shop, net.GetShop());
         TapjoyAndroid.EarnPoints(5);
         Frames(4);

@@ -14,9 +14,6 @@ public class NetworkTests : World, IDisposable
 
     void StartServer() { m_server = new MenueWebServer(MenueWebServer.DefaultPort); }
 
-    // A frame is a second here, so a request cycle takes two frames.
-    static void Run(Func<bool> p_done) { RunUntil(p_done, 300, 1f, 40); }
-
     void LogIn()
     {
         if (m_server == null) StartServer();

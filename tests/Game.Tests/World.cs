@@ -23,5 +23,8 @@ public abstract class World
         Assert.True(p_done(), "condition not met after " + p_frames + " frames");
     }
 
+    /// Runs network frames until p_done holds: a frame is a second here, so a request cycle takes two frames.
+    protected static void Run(Func<bool> p_done) { RunUntil(p_done, 300, 1f, 40); }
+
     protected static bool Logged(string p_line) { return Debug.history.Contains(p_line); }
 }

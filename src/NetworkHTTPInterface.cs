@@ -7,6 +7,7 @@ public class NetworkHTTPInterface : NetworkInterface
 	public const byte STATUS_NONE		= 0;
 	public const byte STATUS_INPROGRESS	= 1;
 	public const byte STATUS_OK			= 2;
+	public const int MAX_RETRIES		= 5;
 	
 	//class to hold http request
 	class WebRequest
@@ -17,6 +18,7 @@ public class NetworkHTTPInterface : NetworkInterface
 		string m_did;
 		string m_to;
 		string[] m_params;
+		int m_retries;
 		
 		WWW m_wwwObj;
 		WWWForm m_wwwForm;
@@ -89,7 +91,7 @@ public class NetworkHTTPInterface : NetworkInterface
 			{
 				if(m_wwwObj != null)
 				{
-					if(m_wwwObj.error != null)
+					if(m_wwwObj.error != null && m_retries++ < NetworkHTTPInterface.MAX_RETRIES)
 					{
 						if(m_wwwForm == null)
 							m_wwwObj = new WWW(m_requestString);
@@ -111,7 +113,7 @@ public class NetworkHTTPInterface : NetworkInterface
 			{
 				if(m_wwwObj != null)
 				{
-					if(m_wwwObj.error != null)
+					if(m_wwwObj.error != null && m_retries++ < NetworkHTTPInterface.MAX_RETRIES)
 					{
 						if(m_wwwForm == null)
 							m_wwwObj = new WWW(m_requestString);
@@ -121,7 +123,7 @@ public class NetworkHTTPInterface : NetworkInterface
 				}
 				if(state < NetworkHTTPInterface.STATUS_INPROGRESS)
 					return "";
-				return (m_wwwObj.text);
+				return (m_wwwObj.error == null ? m_wwwObj.text : null);
 			}
 		}
 	};
@@ -139,7 +141,8 @@ public class NetworkHTTPInterface : NetworkInterface
 	
 	//Keep a queue of http requests
 	//and only keep request unless it
-	//has received a response, then discard
+	//has received a response or failed
+	//MAX_RETRIES more times, then discard
 	Queue<WebRequest> m_requests;
 	 
 	// Use this for initialization

@@ -483,6 +483,9 @@ public class NetworkManager : MonoBehaviour {
         }
         m_shop = null;
         m_networkEvents.Clear();
+        foreach( NetworkConnection nc in m_players.Values ) {
+            GameObject.Destroy( nc.gameObject );
+        }
         m_players.Clear();
         m_status.Clear();
         Array values = Enum.GetValues( typeof( NetworkInterface.MessageTypes ) );
@@ -616,8 +619,8 @@ public class NetworkManager : MonoBehaviour {
             }
         }
 
-        if( m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_NONE ||
-                m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_OK &&
+        if( ( m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_NONE ||
+                m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_OK ) &&
                 m_roomId != -1 ) {
             string m_date = m_lastEventDate.ToString( @"yyyy-MM-dd" );
             string m_time = m_lastEventDate.ToString( @"HH:mm:ss" );
@@ -636,6 +639,10 @@ public class NetworkManager : MonoBehaviour {
                 result = DeviceManager.GetInstance().GetNetworkInterface().GetEvent() ) {
             NetworkInterface.MessageTypes m_type = (NetworkInterface.MessageTypes) result.m_type;
             string m_param = (string) result.m_param;
+            if( m_param == null ) { // the request failed; it may be sent again
+                m_status[m_type] = STATUS_NONE;
+                continue;
+            }
             switch( m_type ) {
             case NetworkInterface.MessageTypes.Login:
                 this.OnLogin( m_param.Split( '|' ) );

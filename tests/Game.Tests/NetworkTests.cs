@@ -160,4 +160,12 @@ public class NetworkTests : World, IDisposable
         StartServer();
         Run(() => m_net.GetStatus(false)[0] == '2');
     }
+
+    [Fact]
+    public void ARequestThatKeepsFailingIsGivenUpAndReported()
+    {
+        m_net.Login("alice");
+        // Well before the keep-alive timeout, which comes after about 150 of these frames.
+        RunUntil(() => m_net.GetStatus(false)[0] == '0', 100, 1f / 30, 20);
+    }
 }

@@ -25,6 +25,7 @@ public class Notification
 	{
 		AndroidJavaObject	javaMenueLibObj 			= new AndroidJavaObject("com.teldetra.tools.notifications.PushNotification", m_javaMainObj);
 		javaMenueLibObj.Call("setDebugLevel", p_level);
+		javaMenueLibObj.Dispose();
 	}
 	
 	public void requestPush(string p_gameId)
@@ -54,5 +55,6 @@ public class Notification
 		
 		AndroidJavaObject	javaMenueLibObj 			= new AndroidJavaObject("com.teldetra.tools.notifications.PushNotification", m_javaMainObj);
 		javaMenueLibObj.Call("requestPush", SystemInfo.deviceUniqueIdentifier, p_gameId, m_lang);
+		javaMenueLibObj.Dispose();
 	}
 }

@@ -55,6 +55,7 @@ public class SupportPopupsState : StateMachine.State{
 
 							    	AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 							    	string pname = jo.Call<string>("getPackageName");
+								jo.Dispose(); jc.Dispose();
 						    		Application.OpenURL("http://publisher.example/pogi/ako2.php?pname="+pname);
 								}
 							} else {
@@ -71,6 +72,7 @@ public class SupportPopupsState : StateMachine.State{
 
 						    	AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 						    	string pname = jo.Call<string>("getPackageName");
+								jo.Dispose(); jc.Dispose();
 								
 					    		Application.OpenURL("http://play.google.com/store/apps/details?id="+pname);
 							}

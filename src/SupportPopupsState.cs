@@ -35,9 +35,10 @@ public class SupportPopupsState : StateMachine.State{
 
 	public override void Run(int p_depth){
 		// A click's param is read as an object array whose first item names the clicked control.
-		if(Game.GetUIManager().getEvent()!= null){
-			if(Game.GetUIManager().getEvent().eventId == "click"){
-				object[] arr = Game.GetUIManager().getEvent().param as object[];	
+		UIEvent e = Game.GetUIManager().getEvent();
+		if(e!= null){
+			if(e.eventId == "click"){
+				object[] arr = e.param as object[];	
 				switch(arr[0] + ""){
 					case "btn_cancel":
 						// Cancel only hides the group, and the state stays current.

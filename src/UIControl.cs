@@ -343,7 +343,8 @@ public abstract class UIControl : MonoBehaviour {
         m_lateExecute = new Queue<ControlEvent>();
         // The key is parentName/name, the same one Update checks; renaming the object or its
         // parent makes Update add it again under the new key.
-        Game.GetUIManager().controls.Add(transform.parent.name + "/" + name, this);
+        if (!Game.GetUIManager().controls.ContainsKey(transform.parent.name + "/" + name))
+            Game.GetUIManager().controls.Add(transform.parent.name + "/" + name, this);
         m_lastStatus = ControllerInterface.EVENT_RELEASED;
         m_checkInterval = m_checkIntervalTime;
         m_isEnabled = true;

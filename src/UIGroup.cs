@@ -32,7 +32,8 @@ public class UIGroup : MonoBehaviour {
 		m_controls = new Dictionary<string, UIControl>();
 		
 		// Add itself to the list when created.
-		Game.GetUIManager().groups.Add(name, this);
+		if(!Game.GetUIManager().groups.ContainsKey(name))
+			Game.GetUIManager().groups.Add(name, this);
 		m_prevPosition = transform.localPosition;
 		
 	}
@@ -55,7 +56,8 @@ public class UIGroup : MonoBehaviour {
 		var controls = GetComponentsInChildren<UIControl>();
 		var w = new Dictionary<string, UIControl>();
 		foreach(var control in controls) {
-				w.Add(control.name, control);
+				if(!w.ContainsKey(control.name))
+					w.Add(control.name, control);
 		}
 		m_controls = w;
 	}

@@ -264,7 +264,7 @@ public sealed class UIManager : MonoBehaviour
 		if(m_events == null || m_events.Count < 1)
 			return null;
 		
-		return m_events.Peek();
+		return m_events.Dequeue();
 	}
 	
 	/* BEHAVIORS */

@@ -148,9 +148,10 @@ public class UIRotatingMenu : UIControl {
             m_curDir = DIR_LEFT;
 
             if (m_lastDir == m_curDir) {
-                // m_texIdx moves back only on a repeated DIR_LEFT and wraps from 0 to Count - 1.
+                // m_texIdx moves back only on a repeated DIR_LEFT and wraps from 0 to the last of
+                // the (at most four) items that supply textures.
                 if (--m_texIdx < 0) {
-                    m_texIdx = m_items.Count - 1;
+                    m_texIdx = (m_items.Count > 4 ? 4 : m_items.Count) - 1;
                 }
             }
 
@@ -172,7 +173,7 @@ public class UIRotatingMenu : UIControl {
             m_curDir = DIR_RIGHT;
 
             if (m_lastDir == m_curDir) {
-                if (++m_texIdx > m_items.Count) {
+                if (++m_texIdx > (m_items.Count > 4 ? 4 : m_items.Count)) {
                     m_texIdx = 1;
                 }
             }

@@ -41,7 +41,7 @@ public class UISlidingMenu : UIControl {
     }
 
     protected override void OnDrag(ControlEvent p_event) {
-        base.OnRelease(p_event);
+        base.OnDrag(p_event);
         
         if (m_hasAnimated) { return; }
         

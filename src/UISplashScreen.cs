@@ -13,6 +13,7 @@ public class UISplashScreen : UIControl
 	private bool m_isAnim;
 	private float m_timer;
 	private float m_frameTime;
+	private int m_lastFrame;
 	
 	public Texture m_imgSmokeglow;
 	public Texture m_img;
@@ -28,8 +29,10 @@ public class UISplashScreen : UIControl
 	
 	protected virtual void OnGUI()
 	{
-		if ( m_isAnim )
+		// OnGUI runs for each GUI event, several times a frame; the animation steps once a frame.
+		if ( m_isAnim && m_lastFrame != Time.frameCount )
 		{
+			m_lastFrame = Time.frameCount;
 			m_timer -= Time.deltaTime;
 			m_frameTime -=Time.deltaTime;
 			if( m_frameTime <= 0 )

@@ -92,12 +92,34 @@ public class UIGroupTests : UIWorld
         Input.mousePosition = Centre;
         Step(2);
         Input.mouseButtonHeld = false;
-        for (int i = 0; i < 5 && m_ui.getEvent() == null; i++) Player.Frame(1f / 30);
-        Assert.NotNull(m_ui.getEvent());
+        UIEvent click = null;
+        for (int i = 0; i < 5 && (click = m_ui.getEvent()) == null; i++) Player.Frame(1f / 30);
+        Assert.Equal("click", click.eventId);
+        // Events queued in one frame are read in turn, and a level change drops those not read.
+        UIEvent swipe = new UIEvent("swipe", null, 0, null);
+        foreach (UIEvent e in new[] { swipe, click, swipe }) m_ui.QueueEvent(e);
+        Player.Frame(1f / 30);
+        Assert.Same(swipe, m_ui.getEvent());
+        Assert.Same(click, m_ui.getEvent());
         Application.LoadLevel("Other");
         Assert.Empty(m_ui.groups);
         Assert.Empty(m_ui.controls);
         Assert.Null(m_ui.getEvent());
+    }
+
+    [Fact]
+    public void ANameTakenTwiceKeepsTheFirstGroupAndControl()
+    {
+        GameObject first = Group("UI Group"), second = Group("UI Group");
+        UIControl button = Place(UIManager.CreateButton(), first, "btn", -200).GetComponent<UIControl>();
+        Place(UIManager.CreateButton(), first, "btn", 200);
+        Step(2);
+        Assert.Same(first.GetComponent<UIGroup>(), m_ui.groups["UI Group"]);
+        Assert.Same(button, first.GetComponent<UIGroup>().controls["btn"]);
+        Assert.Same(button, m_ui.controls["UI Group/btn"]);
+        second.GetComponent<UIGroup>().enabled = false;
+        second.GetComponent<UIGroup>().enabled = true;
+        Assert.Equal(-9000, second.transform.localPosition.y);
     }
 
     [Fact]
@@ -230,8 +252,8 @@ public class UIControlTests : UIWorld
         Assert.Equal(new object[] { "pages", 0 }, Last("swiperight").param);
     }
 
-    [Fact]
-    public void ARotatingMenuStepsThroughItsItems()
+    /// A carousel of four side panels and a front one (the last of the list) holding p_items items.
+    List<GameObject> Carousel(int p_items, out UIRotatingMenu p_menu)
     {
         GameObject root = Place(new GameObject(), Group("menu"), "carousel");
         Clips(root, "menu_rotate");
@@ -243,11 +265,19 @@ public class UIControlTests : UIWorld
             panel.transform.parent = root.transform;
             panels.Add(panel);
         }
-        UIRotatingMenu menu = root.AddComponent<UIRotatingMenu>();
+        p_menu = root.AddComponent<UIRotatingMenu>();
         Step();
-        for (int i = 0; i < 3; i++)
-            menu.items.Add(new UIRotatingMenu.UIRotatingMenuItem(new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1)));
+        for (int i = 0; i < p_items; i++)
+            p_menu.items.Add(new UIRotatingMenu.UIRotatingMenuItem(new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1)));
         Step();
+        return panels;
+    }
+
+    [Fact]
+    public void ARotatingMenuStepsThroughItsItems()
+    {
+        UIRotatingMenu menu;
+        List<GameObject> panels = Carousel(3, out menu);
 
         Drive(new Vector2(370, 300), new Vector2(430, 300));
         Assert.Equal(new object[] { "carousel", 2 }, Last("swipe_left").param);
@@ -265,6 +295,22 @@ public class UIControlTests : UIWorld
         menu.Refresh();
         Drive(new Vector2(370, 300), new Vector2(380, 300));
         Assert.Equal(new object[] { "carousel", 0 }, Last("click").param);
+    }
+
+    [Fact]
+    public void ARotatingMenuOfMoreThanFourItemsStillStepsItsTexturesOneAtATime()
+    {
+        UIRotatingMenu menu;
+        List<GameObject> panels = Carousel(5, out menu);
+        // Only four items supply textures: two swipes left wrap back to the fourth.
+        for (int i = 0; i < 2; i++) Drive(new Vector2(370, 300), new Vector2(430, 300));
+        Step(20);
+        Assert.Same(menu.items[3].m_dim, panels[0].renderer.material.mainTexture);
+        // Four swipes right turn back, then step on past the fourth to the third.
+        for (int i = 0; i < 4; i++) Drive(new Vector2(430, 300), new Vector2(370, 300));
+        Step(20);
+        Assert.Same(menu.items[2].m_dim, panels[0].renderer.material.mainTexture);
+        Assert.Same(menu.items[3].m_normal, panels[4].renderer.material.mainTexture);
     }
 
     [Fact]

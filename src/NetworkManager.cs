@@ -173,9 +173,9 @@ public class NetworkManager : MonoBehaviour {
     }
 
     private NetworkConnection CreatePlayerInstance( string p_deviceId ) {
-        GameObject m_container = new GameObject( p_deviceId );
-        m_container.transform.parent = this.transform;
-        return m_container.AddComponent<NetworkConnection>();
+        GameObject container = new GameObject( p_deviceId );
+        container.transform.parent = this.transform;
+        return container.AddComponent<NetworkConnection>();
     }
 
     /**
@@ -216,33 +216,33 @@ public class NetworkManager : MonoBehaviour {
         if( m_rooms == null ) {
             m_rooms = new Dictionary<string, RoomInternal>();
         }
-        Dictionary<string,RoomInternal> m_roomTemp =
+        Dictionary<string,RoomInternal> receivedRooms =
                 new Dictionary<string, RoomInternal>();
         // Create new rooms if necessary
         for( int i = 0; i < p_param.Length; i += 4 ) {
             if( i + 4 > p_param.Length ) {
                 break;
             }
-            RoomInternal m_temp = new RoomInternal();
-            m_temp.setId( int.Parse( p_param[i] ) );
-            m_temp.setHost( p_param[i + 1] );
-            m_temp.setState( int.Parse( p_param[i + 3] ) );
-            m_temp.setPlayers( new string[]{ "" } );
-            m_roomTemp[p_param[i]] = m_temp;
-            m_rooms[p_param[i]] = m_temp;
+            RoomInternal room = new RoomInternal();
+            room.setId( int.Parse( p_param[i] ) );
+            room.setHost( p_param[i + 1] );
+            room.setState( int.Parse( p_param[i + 3] ) );
+            room.setPlayers( new string[]{ "" } );
+            receivedRooms[p_param[i]] = room;
+            m_rooms[p_param[i]] = room;
         }
         // Remove defunct rooms
-        Dictionary<string, RoomInternal> m_newRooms =
+        Dictionary<string, RoomInternal> newRooms =
                 new Dictionary<string, RoomInternal>();
         foreach( RoomInternal rm in this.m_rooms.Values ) {
-            if( m_roomTemp.ContainsKey( rm.id.ToString() ) ) {
-                rm.setHost( m_roomTemp[rm.id.ToString()].host );
-                rm.setState( m_roomTemp[rm.id.ToString()].state );
-                rm.setPlayers( m_roomTemp[rm.id.ToString()].players );
-                m_newRooms.Add( rm.id.ToString(), rm );
+            if( receivedRooms.ContainsKey( rm.id.ToString() ) ) {
+                rm.setHost( receivedRooms[rm.id.ToString()].host );
+                rm.setState( receivedRooms[rm.id.ToString()].state );
+                rm.setPlayers( receivedRooms[rm.id.ToString()].players );
+                newRooms.Add( rm.id.ToString(), rm );
             }
         }
-        this.m_rooms = m_newRooms;
+        this.m_rooms = newRooms;
     }
 
     private void OnGetRoomStatus( string[] p_param ) {
@@ -259,9 +259,9 @@ public class NetworkManager : MonoBehaviour {
                     setPlayers( new string[]{ "" } );
         }
 
-        RoomInternal m_tmp = m_rooms[m_roomId.ToString()];
-        m_tmp.setState( int.Parse( p_param[1] ) );
-        m_tmp.setHost( p_param[2] );
+        RoomInternal room = m_rooms[m_roomId.ToString()];
+        room.setState( int.Parse( p_param[1] ) );
+        room.setHost( p_param[2] );
 
         for( int i = 3; i < p_param.Length; i += 4 ) {
             if( p_param[i] == "" ) {
@@ -319,19 +319,19 @@ public class NetworkManager : MonoBehaviour {
             if( i + 4 > p_param.Length ) {
                 break;
             }
-            DateTime m_time = DateTime.Parse( p_param[i + 3] );
-            if( m_time > m_lastEventDate ) {
-                m_lastEventDate = m_time;
+            DateTime time = DateTime.Parse( p_param[i + 3] );
+            if( time > m_lastEventDate ) {
+                m_lastEventDate = time;
             }
             if( !m_players.ContainsKey( p_param[i + 1] ) ) {
                 this.m_players[p_param[i + 1]] = this.CreatePlayerInstance( p_param[i + 1] );
             }
-            NetworkEvent m_event = new NetworkEvent();
-            m_event.eventId = p_param[i];
-            m_event.owner = m_players[p_param[i + 1]];
-            m_event.eventDate = m_time;
-            m_event.eventParams = p_param[i + 2];
-            this.m_networkEvents.Enqueue( m_event );
+            NetworkEvent networkEvent = new NetworkEvent();
+            networkEvent.eventId = p_param[i];
+            networkEvent.owner = m_players[p_param[i + 1]];
+            networkEvent.eventDate = time;
+            networkEvent.eventParams = p_param[i + 2];
+            this.m_networkEvents.Enqueue( networkEvent );
             if( this.m_networkEvents.Count > 10 ) { // limit to 10 events
                 this.m_networkEvents.Dequeue();
             }
@@ -351,13 +351,13 @@ public class NetworkManager : MonoBehaviour {
             if( p_param[i] == "" ) {
                 break;
             }
-            ShopItem m_item = new ShopItem();
-            m_item.id = int.Parse( p_param[i] );
-            m_item.name = p_param[i+1];
-            m_item.description = p_param[i+2];
-            m_item.price = float.Parse( p_param[i+3] );
-            m_item.isOwned = ( p_param[i+4] == "1" );
-            m_items.Add( m_item.name, m_item );
+            ShopItem item = new ShopItem();
+            item.id = int.Parse( p_param[i] );
+            item.name = p_param[i+1];
+            item.description = p_param[i+2];
+            item.price = float.Parse( p_param[i+3] );
+            item.isOwned = ( p_param[i+4] == "1" );
+            m_items.Add( item.name, item );
         }
         m_shop = new Shop( m_items );
         this.m_status[NetworkInterface.MessageTypes.GetShopItems] = STATUS_OK;
@@ -416,13 +416,13 @@ public class NetworkManager : MonoBehaviour {
      */
     public void RequestLeaderboards() {
         if( m_gid > -1 ) {
-            string[] m_param = {
+            string[] param = {
                 leaderboardsSortOrder,
                 leaderboardsStart.ToString(),
                 leaderboardsEnd.ToString() };
             DeviceManager.GetInstance().GetNetworkInterface().sendRequest(
                     NetworkInterface.MessageTypes.GetLeaderboards,
-                    this.m_gid, "sys", m_param );
+                    this.m_gid, "sys", param );
             this.m_status[NetworkInterface.MessageTypes.GetLeaderboards] =
                     NetworkManager.STATUS_INPROGRESS;
         }
@@ -430,13 +430,13 @@ public class NetworkManager : MonoBehaviour {
 
     public void RequestWeeklyLeaderboards() {
         if( m_gid > -1 ) {
-            string[] m_param = {
+            string[] param = {
                 weeklyLeaderboardsSortOrder,
                 weeklyLeaderboardsStart.ToString(),
                 weeklyLeaderboardsEnd.ToString() };
             DeviceManager.GetInstance().GetNetworkInterface().sendRequest(
                     NetworkInterface.MessageTypes.GetLeaderboardsWeekly,
-                    this.m_gid, "sys", m_param );
+                    this.m_gid, "sys", param );
             this.m_status[NetworkInterface.MessageTypes.GetLeaderboardsWeekly] =
                     NetworkManager.STATUS_INPROGRESS;
         }
@@ -444,7 +444,7 @@ public class NetworkManager : MonoBehaviour {
 
     public void RequestTaggedLeaderboards( int p_tag ) {
         if( m_gid > -1 ) {
-            string[] m_param = {
+            string[] param = {
                 NetworkManager.ASCENDING,
                 leaderboardsStart.ToString(), leaderboardsEnd.ToString(),
                 p_tag.ToString()
@@ -452,7 +452,7 @@ public class NetworkManager : MonoBehaviour {
             this.m_tag = p_tag;
             DeviceManager.GetInstance().GetNetworkInterface().sendRequest(
                     NetworkInterface.MessageTypes.GetLeaderboardsTagged,
-                    this.m_gid, "sys", m_param );
+                    this.m_gid, "sys", param );
             this.m_status[NetworkInterface.MessageTypes.GetLeaderboardsTagged] =
                     NetworkManager.STATUS_INPROGRESS;
         }
@@ -622,12 +622,12 @@ public class NetworkManager : MonoBehaviour {
         if( ( m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_NONE ||
                 m_status[NetworkInterface.MessageTypes.GetEvents] == NetworkManager.STATUS_OK ) &&
                 m_roomId != -1 ) {
-            string m_date = m_lastEventDate.ToString( @"yyyy-MM-dd" );
-            string m_time = m_lastEventDate.ToString( @"HH:mm:ss" );
-            string m_datetime = m_date + "%20" + m_time;
+            string date = m_lastEventDate.ToString( @"yyyy-MM-dd" );
+            string time = m_lastEventDate.ToString( @"HH:mm:ss" );
+            string datetime = date + "%20" + time;
             DeviceManager.GetInstance().GetNetworkInterface().sendRequest(
                     NetworkInterface.MessageTypes.GetEvents,
-                    m_gid, "sys", new string[] { m_datetime } );
+                    m_gid, "sys", new string[] { datetime } );
             m_status[NetworkInterface.MessageTypes.GetEvents] = NetworkManager.STATUS_INPROGRESS;
         }
     }
@@ -637,60 +637,60 @@ public class NetworkManager : MonoBehaviour {
         for( result = DeviceManager.GetInstance().GetNetworkInterface().GetEvent();
                 result != null;
                 result = DeviceManager.GetInstance().GetNetworkInterface().GetEvent() ) {
-            NetworkInterface.MessageTypes m_type = (NetworkInterface.MessageTypes) result.m_type;
-            string m_param = (string) result.m_param;
-            if( m_param == null ) { // the request failed; it may be sent again
-                m_status[m_type] = STATUS_NONE;
+            NetworkInterface.MessageTypes type = (NetworkInterface.MessageTypes) result.m_type;
+            string param = (string) result.m_param;
+            if( param == null ) { // the request failed; it may be sent again
+                m_status[type] = STATUS_NONE;
                 continue;
             }
-            switch( m_type ) {
+            switch( type ) {
             case NetworkInterface.MessageTypes.Login:
-                this.OnLogin( m_param.Split( '|' ) );
+                this.OnLogin( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.Logout:
                 this.OnLogout();
                 break;
             case NetworkInterface.MessageTypes.CreateRoom:
-                this.OnCreateRoom( m_param.Split( '|' ) );
+                this.OnCreateRoom( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetRooms:
-                this.OnGetRooms( m_param.Split( '|' ) );
+                this.OnGetRooms( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetRoomStatus:
-                this.OnGetRoomStatus( m_param.Split( '|' ) );
+                this.OnGetRoomStatus( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.JoinRoom:
-                this.OnJoinRoom( m_param.Split( '|' ) );
+                this.OnJoinRoom( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.KeepAlive:
-                this.OnKeepAlive( m_param.Split( '|' ) );
+                this.OnKeepAlive( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetEvents:
-                this.OnGetEvents( m_param.Split( '|' ) );
+                this.OnGetEvents( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.LeaveRoom:
-                this.OnLeaveRoom( m_param.Split( '|' ) );
+                this.OnLeaveRoom( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetShopItems:
-                this.OnReceiveShopItems( m_param.Split( '|' ) );
+                this.OnReceiveShopItems( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetLeaderboards:
-                this.OnReceiveLeaderboards( m_param );
+                this.OnReceiveLeaderboards( param );
                 break;
             case NetworkInterface.MessageTypes.AddLeaderboardEntry:
-                this.OnAddToLeaderboard( m_param.Split( '|' ) );
+                this.OnAddToLeaderboard( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.GetLeaderboardsWeekly:
-                this.OnReceiveWeeklyLeaderboards( m_param );
+                this.OnReceiveWeeklyLeaderboards( param );
                 break;
             case NetworkInterface.MessageTypes.GetLeaderboardsTagged:
-                this.OnRecieveTaggedLeaderboards( m_param );
+                this.OnRecieveTaggedLeaderboards( param );
                 break;
             case NetworkInterface.MessageTypes.GameSpecific:
-                this.OnGameSpecific( m_param.Split( '|' ) );
+                this.OnGameSpecific( param.Split( '|' ) );
                 break;
             case NetworkInterface.MessageTypes.UploadGamePrefs:
-                this.OnUploadPrefs( m_param.Split( '|' ) );
+                this.OnUploadPrefs( param.Split( '|' ) );
                 break;
             }
         }
@@ -919,9 +919,9 @@ public class NetworkManager : MonoBehaviour {
             if( this.m_rooms == null ) {
                 return null;
             }
-            RoomInternal[] m_roomArr = new RoomInternal[this.m_rooms.Count];
-            this.m_rooms.Values.CopyTo( m_roomArr, 0 );
-            return m_roomArr;
+            RoomInternal[] roomArr = new RoomInternal[this.m_rooms.Count];
+            this.m_rooms.Values.CopyTo( roomArr, 0 );
+            return roomArr;
         }
     }
     /// <summary>

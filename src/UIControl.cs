@@ -219,9 +219,9 @@ public abstract class UIControl : MonoBehaviour {
 
         MeshFilter[] l_meshes = GetComponentsInChildren<MeshFilter>();
 
-        foreach (MeshFilter p_meshObject in l_meshes) {
-            if (p_meshObject.gameObject.active) {
-                GetMesh2DRect(p_meshObject, out l_topLeft, out l_bottomRight);
+        foreach (MeshFilter l_meshObject in l_meshes) {
+            if (l_meshObject.gameObject.active) {
+                GetMesh2DRect(l_meshObject, out l_topLeft, out l_bottomRight);
 
                 // Check XL (outer left)
                 if (l_topLeft.x < l_outTopLeft.x) {
@@ -268,8 +268,8 @@ public abstract class UIControl : MonoBehaviour {
 
         Vector3 l_vertToUse;
 
-        foreach (Vector3 p_vertex in p_meshedObject.mesh.vertices) {
-            l_vertToUse = p_meshedObject.transform.TransformPoint(p_vertex);
+        foreach (Vector3 l_vertex in p_meshedObject.mesh.vertices) {
+            l_vertToUse = p_meshedObject.transform.TransformPoint(l_vertex);
 
             if (l_vertToUse.y > l_furthestTop)
                 l_furthestTop = l_vertToUse.y;
@@ -395,15 +395,15 @@ public abstract class UIControl : MonoBehaviour {
             // in arrival order in a single frame.
             if (!animation.isPlaying) {
                 while (m_lateExecute.Count > 0) {
-                    ControlEvent p_event = m_lateExecute.Dequeue();
-                    ExecuteEvent(p_event);
+                    ControlEvent l_event = m_lateExecute.Dequeue();
+                    ExecuteEvent(l_event);
                 }
             }
         } else // Otherwise fire the cached events right away.
         {
             while (m_lateExecute.Count > 0) {
-                ControlEvent p_event = m_lateExecute.Dequeue();
-                ExecuteEvent(p_event);
+                ControlEvent l_event = m_lateExecute.Dequeue();
+                ExecuteEvent(l_event);
             }
         }
     }

@@ -165,14 +165,14 @@ public sealed class UIManager : MonoBehaviour
 						if(!group.gameObject.active)
 							continue;
 						
-						foreach(var p_control in group.controls.Values) {
-							if(!p_control.enabled)
+						foreach(var control in group.controls.Values) {
+							if(!control.enabled)
 								continue;
 							
-							MeshRenderer m = p_control.renderer as MeshRenderer;
+							MeshRenderer m = control.renderer as MeshRenderer;
 							
 							if(m == null)
-								m = p_control.GetComponentInChildren<MeshRenderer>();
+								m = control.GetComponentInChildren<MeshRenderer>();
 							
 							if(m == null)
 								continue;
@@ -180,17 +180,17 @@ public sealed class UIManager : MonoBehaviour
 							if(!m.enabled)
 								continue;
 							
-							var extents = p_control.extents;
+							var extents = control.extents;
 							if((touchPt.x) > extents.x && (touchPt.x) < extents.x+extents.width &&
 								(touchPt.y) < extents.y && (touchPt.y) > extents.y-extents.height) {
 								// call event
 								
 								//don't trigger anything other than the last pressed UIControl
-								if( (m_lastTouchedControl == null) || (p_control == m_lastTouchedControl) ) {
+								if( (m_lastTouchedControl == null) || (control == m_lastTouchedControl) ) {
 
 									UIControl.ControlEvent.EventType ct = 0;
-									if(p_control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Hover 
-										|| p_control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Drag)
+									if(control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Hover 
+										|| control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Drag)
 									{
 										ct = UIControl.ControlEvent.EventType.kEvent_Drag;
 									}
@@ -198,22 +198,22 @@ public sealed class UIManager : MonoBehaviour
 									{
 										ct = UIControl.ControlEvent.EventType.kEvent_Hover;
 									}
-									p_control.CallEvent(ct, DeviceManager.GetInstance().GetController(), 0, touchPt);
+									control.CallEvent(ct, DeviceManager.GetInstance().GetController(), 0, touchPt);
 									
 									// shouldn't touch a label, really. Don't trigger labels.
-									if(p_control.GetType() != typeof(UIImage) && 
-										p_control.GetType() != typeof(UILabel) ) {
-										m_lastTouchedControl = p_control;
+									if(control.GetType() != typeof(UIImage) && 
+										control.GetType() != typeof(UILabel) ) {
+										m_lastTouchedControl = control;
 									}
 								}
 							} else {
-								if(p_control.lastStatus != UIControl.ControlEvent.EventType.kEvent_Release) {
-									if(p_control.lastStatus != UIControl.ControlEvent.EventType.kEvent_Inactive) {
-										p_control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Inactive, DeviceManager.GetInstance().GetController(), 0, touchPt);
+								if(control.lastStatus != UIControl.ControlEvent.EventType.kEvent_Release) {
+									if(control.lastStatus != UIControl.ControlEvent.EventType.kEvent_Inactive) {
+										control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Inactive, DeviceManager.GetInstance().GetController(), 0, touchPt);
 									}
 								}
 								/// sanity check
-								if(p_control == m_lastTouchedControl) {
+								if(control == m_lastTouchedControl) {
 									m_lastTouchedControl = null;
 								}
 							}
@@ -229,11 +229,11 @@ public sealed class UIManager : MonoBehaviour
 						if(!group.gameObject.active)
 							continue;
 												
-						foreach(var p_control in group.controls.Values) {
-							MeshRenderer m = p_control.renderer as MeshRenderer;
+						foreach(var control in group.controls.Values) {
+							MeshRenderer m = control.renderer as MeshRenderer;
 							
 							if(m == null)
-								m = p_control.GetComponentInChildren<MeshRenderer>();
+								m = control.GetComponentInChildren<MeshRenderer>();
 							
 							if(m == null)
 								continue;
@@ -242,16 +242,16 @@ public sealed class UIManager : MonoBehaviour
 								continue;
 							
 							
-							var extents = p_control.extents;
+							var extents = control.extents;
 							if((touchPt.x) > extents.x && (touchPt.x) < extents.x+extents.width &&
 								(touchPt.y) < extents.y && (touchPt.y) > extents.y-extents.height) {
 								// call event
-								if(p_control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Hover
-									|| p_control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Drag) {
-									p_control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Release, DeviceManager.GetInstance().GetController(), 0, touchPt);
+								if(control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Hover
+									|| control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Drag) {
+									control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Release, DeviceManager.GetInstance().GetController(), 0, touchPt);
 								}
 							} else {
-								p_control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Inactive, DeviceManager.GetInstance().GetController(), 0, touchPt);
+								control.CallEvent(UIControl.ControlEvent.EventType.kEvent_Inactive, DeviceManager.GetInstance().GetController(), 0, touchPt);
 							}
 						}
 					}
@@ -286,14 +286,14 @@ public sealed class UIManager : MonoBehaviour
 		
 		//use a list instead. arrays r sux.
 		List<UIControl> controls = new List<UIControl>();
-		foreach(var p_control in m_controls.Values) {
+		foreach(var control in m_controls.Values) {
 			
-			if((p_control.renderer == null || p_control.renderer.enabled)) {
-				Rect extents = p_control.extents;
+			if((control.renderer == null || control.renderer.enabled)) {
+				Rect extents = control.extents;
 				if(	(p_point.x) > extents.x && (p_point.x) < extents.x+extents.width &&
 					(p_point.y) < extents.y && (p_point.y) > extents.y-extents.height) {
 					
-					controls.Add(p_control);
+					controls.Add(control);
 				}
 			}
 		}

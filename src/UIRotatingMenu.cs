@@ -117,9 +117,9 @@ public class UIRotatingMenu : UIControl {
     }
 
     protected override void OnPress(ControlEvent p_event) {
-        object[] p_objArr = p_event.param as object[];
+        object[] l_objArr = p_event.param as object[];
         // Index 1 of param is the cursor position packed by CallEvent.
-        m_prevMousePos = (Vector2)p_objArr[1];
+        m_prevMousePos = (Vector2)l_objArr[1];
 
         Game.GetUIManager().QueueEvent(new UIEvent("onmousedown", lastTriggeringController, lastTouchId, new object[] { name, m_curIdx }));
     }
@@ -131,14 +131,14 @@ public class UIRotatingMenu : UIControl {
     }
 
     protected override void OnRelease(ControlEvent p_event) {
-        object[] p_objArr = p_event.param as object[];
+        object[] l_objArr = p_event.param as object[];
 
         // Only horizontal travel counts. Example: a press at x=200 and a release at x=280 gives
         // +80, which rotates the menu left.
-        Vector2 p_diffPos = ((Vector2)p_objArr[1] - m_prevMousePos);
+        Vector2 l_diffPos = ((Vector2)l_objArr[1] - m_prevMousePos);
 
         // If we drag the mouse right, we want the menu to rotate left.
-        if (p_diffPos.x > 50.0f) {
+        if (l_diffPos.x > 50.0f) {
             gameObject.animation.Play("menu_rotate");
             gameObject.animation["menu_rotate"].time = 0.0f;
             gameObject.animation["menu_rotate"].speed = ANIMATION_SPEED;
@@ -164,7 +164,7 @@ public class UIRotatingMenu : UIControl {
             Game.GetUIManager().QueueEvent(new UIEvent("swipe_left", lastTriggeringController, lastTouchId, new object[] { name, m_curIdx }));
         }
         // If we drag the mouse left, we want the menu to rotate right.
-        else if (p_diffPos.x < -50.0f) {
+        else if (l_diffPos.x < -50.0f) {
             gameObject.animation.Play("menu_rotate");
             // Starting at the clip length with negative speed plays the same rotation in reverse.
             gameObject.animation["menu_rotate"].time = gameObject.animation["menu_rotate"].length;
@@ -189,7 +189,7 @@ public class UIRotatingMenu : UIControl {
             Game.GetUIManager().QueueEvent(new UIEvent("click", lastTriggeringController, lastTouchId, new object[] { name, m_curIdx }));
         }
 
-        m_prevMousePos = (Vector2)p_objArr[1];
+        m_prevMousePos = (Vector2)l_objArr[1];
     }
 
     /**

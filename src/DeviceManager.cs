@@ -38,12 +38,12 @@ public sealed class DeviceManager : MonoBehaviour {
 			return;
 		}
 
-		GameObject controller = new GameObject(Network.player.ipAddress);
-		controller.AddComponent<T>();
+		GameObject networkObj = new GameObject(Network.player.ipAddress);
+		networkObj.AddComponent<T>();
 		
-		controller.transform.parent = this.transform;
+		networkObj.transform.parent = this.transform;
 		
-		m_networkInterfaces.Add(Network.player.ipAddress, controller.GetComponent<T>());
+		m_networkInterfaces.Add(Network.player.ipAddress, networkObj.GetComponent<T>());
 
 
     }

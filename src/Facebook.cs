@@ -32,7 +32,7 @@ public class Facebook
     // Initialize facebook using the app key held by the NetworkManager
     public void Initialize()
     {
-        NetworkManager nmGet = NetworkManager.GetInstance();
+        NetworkManager.GetInstance();
         Initialize(NetworkManager.s_fbKey);
     }
 

@@ -141,10 +141,10 @@ public sealed class Game : MonoBehaviour {
     }
 
     public void AddEvent(string p_eventId, params object[] p_param) {
-        GameEvent go = new GameEvent();
-        go.eventId = p_eventId;
-        go.eventParam = p_param;
-        m_events.Enqueue(go);
+        GameEvent gameEvent = new GameEvent();
+        gameEvent.eventId = p_eventId;
+        gameEvent.eventParam = p_param;
+        m_events.Enqueue(gameEvent);
     }
 
     #endregion

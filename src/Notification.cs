@@ -31,30 +31,27 @@ public class Notification
 	public void requestPush(string p_gameId)
 	{
         Debug.Log("requestPush Called");
-        string 	m_lang 						= "";
+        string 	lang 						= "";
         
         
         
         if(Application.isEditor)
         	return;
         
-        string m_y = null;
-        
-        using(AndroidJavaClass jz = new AndroidJavaClass("java.util.Locale"))
+        using(AndroidJavaClass jc = new AndroidJavaClass("java.util.Locale"))
 		{
-			using(AndroidJavaObject jo = jz.CallStatic<AndroidJavaObject>("getDefault"))
+			using(AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("getDefault"))
 			{
-				m_y = jo.Call<string>("getLanguage");
-				if(m_y.CompareTo("zh") == 0)
+				lang = jo.Call<string>("getLanguage");
+				if(lang.CompareTo("zh") == 0)
 				{
-					m_y += "_" + jo.Call<string>("getCountry");
+					lang += "_" + jo.Call<string>("getCountry");
 				}
 			}
 		}
-		m_lang = m_y;
 		
 		AndroidJavaObject	javaMenueLibObj 			= new AndroidJavaObject("com.teldetra.tools.notifications.PushNotification", m_javaMainObj);
-		javaMenueLibObj.Call("requestPush", SystemInfo.deviceUniqueIdentifier, p_gameId, m_lang);
+		javaMenueLibObj.Call("requestPush", SystemInfo.deviceUniqueIdentifier, p_gameId, lang);
 		javaMenueLibObj.Dispose();
 	}
 }

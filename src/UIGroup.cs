@@ -54,12 +54,12 @@ public class UIGroup : MonoBehaviour {
 		}
 		
 		var controls = GetComponentsInChildren<UIControl>();
-		var w = new Dictionary<string, UIControl>();
+		var controlsByName = new Dictionary<string, UIControl>();
 		foreach(var control in controls) {
-				if(!w.ContainsKey(control.name))
-					w.Add(control.name, control);
+				if(!controlsByName.ContainsKey(control.name))
+					controlsByName.Add(control.name, control);
 		}
-		m_controls = w;
+		m_controls = controlsByName;
 	}
 	
 	void OnDestroy() {

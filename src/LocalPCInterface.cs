@@ -19,14 +19,14 @@ public class LocalPCInterface : ControllerInterface {
         // A release is queued on every frame the button is up, not just once, so idle frames keep
         // pushing older events out of the ten-event queue.
         if (!Input.GetMouseButton(0)) {
-            QueueEvent(EVENT_RELEASED, this, 0, (Vector2)Input.mousePosition);
+            QueueEvent(EVENT_RELEASED, this, 0, Input.mousePosition);
             m_isDragging = false;
         } else {
             if (!m_isDragging) {
-                QueueEvent(EVENT_PRESSED, this, 0, (Vector2)Input.mousePosition);
+                QueueEvent(EVENT_PRESSED, this, 0, Input.mousePosition);
                 m_isDragging = true;
             } else {
-                QueueEvent(EVENT_DRAGGED, this, 0, (Vector2)Input.mousePosition);
+                QueueEvent(EVENT_DRAGGED, this, 0, Input.mousePosition);
             }
         }
 

@@ -114,9 +114,7 @@ public abstract class UIControl : MonoBehaviour {
         }
         set {
             if (m_isVisible != value) {
-                Renderer[] l_rends = null;
-
-                l_rends = GetComponents<Renderer>();
+                Renderer[] l_rends = GetComponents<Renderer>();
 
                 foreach (Renderer r in l_rends) {
                     r.enabled = value;
@@ -184,9 +182,6 @@ public abstract class UIControl : MonoBehaviour {
 
         Vector2 l_outTopLeft = m_vectorTL;
         Vector2 l_outBottomRight = m_vectorBR;
-
-        l_topLeft = l_outTopLeft;
-        l_bottomRight = l_outBottomRight;
 
         // The own mesh counts only while the enabled flag is set; GetComponentsInChildren below
         // returns this MeshFilter again, and there it is gated on the object being active instead.
@@ -297,23 +292,20 @@ public abstract class UIControl : MonoBehaviour {
             throw new Exception("No UI Camera set.");
         }
 
-        Vector3 l_topLeft = m_baseVector3;
-        Vector3 l_bottomRight = m_baseVector3;
+        Vector3 l_topLeft, l_bottomRight;
 
         GetMeshExtents(p_meshedObject, out l_topLeft, out l_bottomRight);
 
         p_topLeft =
-            (Vector2)Game.GetUIManager().camera.WorldToScreenPoint(l_topLeft);
+            Game.GetUIManager().camera.WorldToScreenPoint(l_topLeft);
         p_bottomRight =
-            (Vector2)Game.GetUIManager().camera.WorldToScreenPoint(l_bottomRight);
+            Game.GetUIManager().camera.WorldToScreenPoint(l_bottomRight);
     }
 
     Rect m_calculatedRect;
 
     Vector2 m_vectorTL;
     Vector2 m_vectorBR;
-
-    Vector3 m_baseVector3;
 
     protected virtual void OnPress(ControlEvent p_event) {
     }
@@ -356,7 +348,6 @@ public abstract class UIControl : MonoBehaviour {
         // down than these.
         m_vectorTL = new Vector2(float.MaxValue, float.MinValue);
         m_vectorBR = new Vector2(float.MinValue, float.MaxValue);
-        m_baseVector3 = new Vector3();
     }
 
     protected virtual void Update() {

@@ -36,7 +36,7 @@ public class UISlider : UIControl
 			if(diff.x == 0.0f && diff.y == 0.0f) {
 				// finger at the minimum, make sure this is a
 				// touch instead of a finger hold.
-				Game.GetUIManager().QueueEvent(new UIEvent("click", lastTriggeringController, lastTouchId, new object[]{name, (Vector2)param[1]}));
+				Game.GetUIManager().QueueEvent(new UIEvent("click", lastTriggeringController, lastTouchId, new object[]{name, current}));
 			}
 		}
 	}

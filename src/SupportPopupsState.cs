@@ -19,8 +19,8 @@ public class SupportPopupsState : StateMachine.State{
 	{
 		m_title = p_popTitle;
 		m_message = p_popMessage;
-		m_isDownloadPopup = (p_popupType==1);
-		m_isRatePopup = (p_popupType==2);
+		m_isDownloadPopup = (p_popupType==UIManager.POP_DOWNLOAD);
+		m_isRatePopup = (p_popupType==UIManager.POP_RATE);
 	}
 
 	public override void Init(StateMachine p_machine){

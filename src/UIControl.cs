@@ -17,7 +17,7 @@ public abstract class UIControl : MonoBehaviour {
      *   Nested Events
      */
     public class ControlEvent {
-        public enum EventType { kEvent_Inactive = 0, kEvent_Hover = 1, kEvent_Release = 2, kEvent_Drag = 3 }
+        public enum EventType { kEvent_Inactive = UIManager.EVENT_NONE, kEvent_Hover = UIManager.EVENT_PRESSED, kEvent_Release = UIManager.EVENT_RELEASED, kEvent_Drag = UIManager.EVENT_DRAGGED }
 
         protected int m_eventId;
         public int eventId {

@@ -188,7 +188,7 @@ public sealed class UIManager : MonoBehaviour
 								//don't trigger anything other than the last pressed UIControl
 								if( (m_lastTouchedControl == null) || (control == m_lastTouchedControl) ) {
 
-									UIControl.ControlEvent.EventType ct = UIControl.ControlEvent.EventType.kEvent_Inactive;
+									UIControl.ControlEvent.EventType ct;
 									if(control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Hover 
 										|| control.lastStatus == UIControl.ControlEvent.EventType.kEvent_Drag)
 									{
